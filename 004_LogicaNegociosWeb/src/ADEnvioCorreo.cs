@@ -6,7 +6,7 @@ using System.IO;
 using System.Net;
 using System.Xml.Serialization;
 using System.Net.Mail;
-using ADLogicaDatosWeb;
+using LogicaDatosWeb;
 
 namespace LogicaNegociosWeb
 {
