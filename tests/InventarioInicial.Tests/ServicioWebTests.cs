@@ -59,12 +59,12 @@ namespace InventarioInicial.Tests
                 string pagina = Servicio.Raiz + "InventarioInicial.Web/reporte/ReporteSol.aspx";
                 for (int i = 0; i < reportes.Length; i++)
                 {
-                    string html = cliente.DownloadString(pagina + "?solicitud=5&reporte=" + (i + 1);
+                    string html = cliente.DownloadString(pagina + "?solicitud=5&reporte=" + (i + 1));
                     Assert.Contains("<p>Reporte: " + reportes[i] + ".rpt</p><p>solicitud: 5</p>", html);
                     Assert.DoesNotContain("alert(", html);
                 }
-                Assert.Contains("alert('", cliente.DownloadString(pagina + "?reporte=1");
-                Assert.Contains("alert('Load report failed", cliente.DownloadString(pagina + "?solicitud=5&reporte=9");
+                Assert.Contains("alert('", cliente.DownloadString(pagina + "?reporte=1"));
+                Assert.Contains("alert('Load report failed", cliente.DownloadString(pagina + "?solicitud=5&reporte=9"));
             }
         }
     }
