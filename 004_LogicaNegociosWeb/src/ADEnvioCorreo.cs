@@ -77,9 +77,9 @@ namespace LogicaNegociosWeb
                         if (!corcc.Equals("")) correo.CC.Add(corcc);
                     }
 
-                // The servermail argument is not used. The host, port 587 and TLS are fixed here
+                // The host is the servermail argument; port 587 and TLS are fixed here
                 // and in the two overloads below.
-                SmtpClient smtp = new SmtpClient("smtp.office365.com");
+                SmtpClient smtp = new SmtpClient(servermail);
                 smtp.Credentials = new NetworkCredential("notificaciones@empresa.example", "<SMTP_PASSWORD>");
                 smtp.Port = Convert.ToInt16(587);
                 smtp.EnableSsl = true;
@@ -135,7 +135,7 @@ namespace LogicaNegociosWeb
                         if (!corcc.Equals("")) correo.CC.Add(corcc);
                     }
 
-                SmtpClient smtp = new SmtpClient("smtp.office365.com");
+                SmtpClient smtp = new SmtpClient(servermail);
                 smtp.Credentials = new NetworkCredential("notificaciones@empresa.example", "<SMTP_PASSWORD>");
                 smtp.Port = Convert.ToInt16(587);
                 smtp.EnableSsl = true;
@@ -194,7 +194,7 @@ namespace LogicaNegociosWeb
                         if (!corcc.Equals("")) correo.CC.Add(corcc);
                     }
 
-                SmtpClient smtp = new SmtpClient("smtp.office365.com");
+                SmtpClient smtp = new SmtpClient(servermail);
                 smtp.Credentials = new NetworkCredential("notificaciones@empresa.example", "<SMTP_PASSWORD>");
                 smtp.Port = Convert.ToInt16(587);
                 smtp.EnableSsl = true;

@@ -8,7 +8,7 @@ import threading
 
 from aiosmtpd.controller import Controller
 from aiosmtpd.handlers import Mailbox
-from aiosmtpd.smtp import AuthResult
+from aiosmtpd.smtp import SMTP, AuthResult
 
 maildir, certificado, clave = sys.argv[1:4]
 for carpeta in ("cur", "new", "tmp"):
@@ -19,6 +19,8 @@ contexto.minimum_version = ssl.TLSVersion.TLSv1
 contexto.set_ciphers("DEFAULT:@SECLEVEL=0")
 contexto.load_cert_chain(certificado, clave)
 
+# The letters go out as one long HTML line, which the real server takes: so does this one.
+SMTP.line_length_limit = 1 << 20
 controlador = Controller(
     Mailbox(maildir), hostname="127.0.0.1", port=587,
     tls_context=contexto, require_starttls=True, auth_require_tls=True,
