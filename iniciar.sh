@@ -39,7 +39,7 @@ done
 
 # Servidor de correo sustituto en 127.0.0.1:587, con un certificado para localhost en que Mono confia
 if [ ! -f run/smtp-cert.pem ]; then
-    openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj /CN=localhost \
+    openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/O=InventarioInicial SMTP $(date +%s%N)/CN=localhost" \
         -addext "subjectAltName=DNS:localhost,IP:127.0.0.1" \
         -keyout run/smtp-clave.pem -out run/smtp-cert.pem 2>/dev/null
     cert-sync --user run/smtp-cert.pem >/dev/null
