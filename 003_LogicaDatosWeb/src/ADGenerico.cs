@@ -81,25 +81,25 @@ namespace ValdaLor.LogicaDatos
 				IDbCommand comando=fabrica.CreateCommand();
 				comando.Connection=transaccion.Connection;
 				comando.Transaction=transaccion;
-				List<string> columnas=new List<string>();
-				List<string> condiciones=new List<string>();
-				if (fila.RowState!=DataRowState.Added)
-					foreach (DataColumn clave in tabla.PrimaryKey)
-						condiciones.Add(clave.ColumnName+"="+Parametro(comando,fila[clave,DataRowVersion.Original]));
+				List<string> nombres=new List<string>();
+				List<string> valores=new List<string>();
 				switch (fila.RowState)
 				{
 					case DataRowState.Added:
 						foreach (DataColumn columna in tabla.Columns)
-							columnas.Add(Parametro(comando,fila[columna]));
-						comando.CommandText="INSERT INTO "+tabla.TableName+" ("+string.Join(",",NombresColumnas(tabla))+") VALUES ("+string.Join(",",columnas)+")";
+						{
+							nombres.Add(columna.ColumnName);
+							valores.Add(Parametro(comando,fila[columna]));
+						}
+						comando.CommandText="INSERT INTO "+tabla.TableName+" ("+string.Join(",",nombres)+") VALUES ("+string.Join(",",valores)+")";
 						break;
 					case DataRowState.Modified:
 						foreach (DataColumn columna in tabla.Columns)
-							columnas.Add(columna.ColumnName+"="+Parametro(comando,fila[columna]));
-						comando.CommandText="UPDATE "+tabla.TableName+" SET "+string.Join(",",columnas)+" WHERE "+string.Join(" AND ",condiciones);
+							valores.Add(columna.ColumnName+"="+Parametro(comando,fila[columna]));
+						comando.CommandText="UPDATE "+tabla.TableName+" SET "+string.Join(",",valores)+Condicion(comando,tabla,fila);
 						break;
 					case DataRowState.Deleted:
-						comando.CommandText="DELETE FROM "+tabla.TableName+" WHERE "+string.Join(" AND ",condiciones);
+						comando.CommandText="DELETE FROM "+tabla.TableName+Condicion(comando,tabla,fila);
 						break;
 					default:
 						continue;
@@ -108,10 +108,17 @@ namespace ValdaLor.LogicaDatos
 			}
 		}
 
-		private static IEnumerable<string> NombresColumnas(DataTable tabla)
+		/// <summary>
+		/// Clausula WHERE que busca la fila por la PrimaryKey de la tabla con sus valores originales
+		/// </summary>
+		private static string Condicion(IDbCommand comando,DataTable tabla,DataRow fila)
 		{
-			foreach (DataColumn columna in tabla.Columns)
-				yield return columna.ColumnName;
+			if (tabla.PrimaryKey.Length==0)
+				throw new InvalidOperationException("La tabla "+tabla.TableName+" no tiene clave primaria");
+			List<string> condiciones=new List<string>();
+			foreach (DataColumn clave in tabla.PrimaryKey)
+				condiciones.Add(clave.ColumnName+"="+Parametro(comando,fila[clave,DataRowVersion.Original]));
+			return " WHERE "+string.Join(" AND ",condiciones);
 		}
 
 		private static string Parametro(IDbCommand comando,object valor)
