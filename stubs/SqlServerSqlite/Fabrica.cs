@@ -16,8 +16,6 @@ namespace SqlServerSqlite
 
         public override DbCommand CreateCommand() { return new Comando(); }
 
-        public override DbParameter CreateParameter() { return new SqliteParameter(); }
-
         public override DbDataAdapter CreateDataAdapter() { return new Adaptador(); }
     }
 

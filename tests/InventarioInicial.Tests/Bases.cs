@@ -16,6 +16,14 @@ namespace InventarioInicial.Tests
                 .Single(s => (string)s.Attribute("name") == "ConPosgrest").Element("value").Value;
         }
 
+        /// <summary>
+        /// Tabla del cliente en la que graban grabarinfoInv, grabar y grabarTrans.
+        /// </summary>
+        public static void CrearMovimientoPrueba(string bas)
+        {
+            Sqlite(bas, "CREATE TABLE IF NOT EXISTS MOVIMIENTO_PRUEBA (sir_solicitud int, producto nvarchar(50), cantidad int)");
+        }
+
         public static object Sqlite(string bas, string sql)
         {
             using (SqliteConnection conexion = new SqliteConnection("Data Source=" + Carpetas.Servicio("App_Data/" + bas + ".db")))

@@ -18,8 +18,8 @@ namespace InventarioInicial.Tests
 
         static CorreoTests()
         {
-            Bases.Sqlite("INVINICIAL", "CREATE TABLE IF NOT EXISTS MOVIMIENTO_PRUEBA (sir_solicitud int, producto nvarchar(50), cantidad int);"
-                + "INSERT INTO II_USUARIOS VALUES ('admin1', 'Alberto Admin', 'Administrador', '0900'), ('creador', 'Carla Creadora', 'Usuario', '0901'), ('coord', 'Cesar Coordinador', 'Coordinador', '0902');"
+            Bases.CrearMovimientoPrueba("INVINICIAL");
+            Bases.Sqlite("INVINICIAL", "INSERT INTO II_USUARIOS VALUES ('admin1', 'Alberto Admin', 'Administrador', '0900'), ('creador', 'Carla Creadora', 'Usuario', '0901'), ('coord', 'Cesar Coordinador', 'Coordinador', '0902');"
                 + "INSERT INTO II_USUARIOS_CORREOS VALUES ('admin1', 'admin1@empresa.example'), ('creador', 'creador@empresa.example'), ('creador', 'creador.casa@empresa.example'), ('coord', 'coord@empresa.example')");
             Bases.Sqlite("GENERAL", "INSERT INTO CENTROS_COSTOS VALUES ('CC1', 'Bodega Central'); INSERT INTO EMPLEADOS VALUES ('0901', 'Carla', 'Creadora', 'CC1')");
             List<II_SOLICITUD_INVENTARIO_INICIAL_ARCHIVO> archivos = new List<II_SOLICITUD_INVENTARIO_INICIAL_ARCHIVO>();

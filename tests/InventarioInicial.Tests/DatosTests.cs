@@ -19,7 +19,7 @@ namespace InventarioInicial.Tests
         static DatosTests()
         {
             foreach (string bas in new[] { "INVINICIAL", "GESTION", "TRANSPORTE" })
-                Bases.Sqlite(bas, "CREATE TABLE IF NOT EXISTS MOVIMIENTO_PRUEBA (sir_solicitud int, producto nvarchar(50), cantidad int)");
+                Bases.CrearMovimientoPrueba(bas);
         }
 
         private static string Archivo(int sol, int secuencia, string nombre, string estado, string clave = "sar_codigo_solicitud|sar_secuencia")
