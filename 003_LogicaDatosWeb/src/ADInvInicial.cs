@@ -49,6 +49,7 @@ namespace LogicaDatosWeb
 		public string grabar(DataSet obj)
 		{
 			IDbTransaction transaction=CrearTransaccion();
+			IDbConnection conexion=transaction.Connection;
 			try
 			{
 				DataTable tabla=null;
@@ -71,8 +72,9 @@ namespace LogicaDatosWeb
 			}
 			finally
 			{
-				// Runs after either commit or rollback, so the connection is closed on both paths.
-				if (transaction!=null)if (transaction.Connection!=null)transaction.Connection.Close();
+				// Runs after either commit or rollback, so the connection is closed on both paths;
+				// it is kept aside because the transaction drops it on commit or rollback.
+				conexion.Close();
 			}
 		}
 
@@ -87,8 +89,11 @@ namespace LogicaDatosWeb
 		{
 			IDbTransaction transactionGestion=trsgestion;
 			IDbTransaction transactionTraslado=trstrans;
+			IDbConnection conexionGestion=transactionGestion!=null?transactionGestion.Connection:null;
+			IDbConnection conexionTraslado=transactionTraslado!=null?transactionTraslado.Connection:null;
 
 			IDbTransaction transaction=CrearTransaccion();
+			IDbConnection conexion=transaction.Connection;
 			try
 			{
 				DataTable tabla=null;
@@ -109,19 +114,20 @@ namespace LogicaDatosWeb
 			catch (Exception ex)
 			{
 				// Any failure rolls back this transaction and both caller transactions; a null
-				// caller transaction is skipped.
-				if (transaction!=null)transaction.Rollback();
-				if (transactionGestion!=null)transactionGestion.Rollback();
-				if (transactionTraslado!=null)transactionTraslado.Rollback();
+				// caller transaction is skipped, and one already committed can't be rolled back, so
+				// its error is dropped and the original error is returned.
+				try{if (transaction!=null)transaction.Rollback();}catch{}
+				try{if (transactionGestion!=null)transactionGestion.Rollback();}catch{}
+				try{if (transactionTraslado!=null)transactionTraslado.Rollback();}catch{}
 				return "ERROR|"+ex.Message;
 			}
 			finally
 			{
-				if (transaction!=null)if (transaction.Connection!=null)transaction.Connection.Close();
+				conexion.Close();
 				// Closing the caller transactions' connections here means they cannot be reused
 				// after this call.
-				if (transactionGestion!=null)if (transactionGestion.Connection!=null)transactionGestion.Connection.Close();
-				if (transactionTraslado!=null)if (transactionTraslado.Connection!=null)transactionTraslado.Connection.Close();
+				if (conexionGestion!=null)conexionGestion.Close();
+				if (conexionTraslado!=null)conexionTraslado.Close();
 			}
 		}
 
@@ -133,6 +139,7 @@ namespace LogicaDatosWeb
 		public IDbTransaction grabarTransaccion(DataSet obj)
 		{
 			IDbTransaction transaction=CrearTransaccion();
+			IDbConnection conexion=transaction.Connection;
 			try
 			{
 				DataTable tabla=null;
@@ -148,6 +155,9 @@ namespace LogicaDatosWeb
 			}
 			catch(Exception)
 			{
+				// The failed transaction is rolled back and its connection closed, so it holds no locks.
+				try{transaction.Rollback();}catch{}
+				conexion.Close();
 				return null;
 			} 
 		}
