@@ -88,18 +88,18 @@ namespace ValdaLor.LogicaDatos
 					case DataRowState.Added:
 						foreach (DataColumn columna in tabla.Columns)
 						{
-							nombres.Add(columna.ColumnName);
+							nombres.Add(Identificador(columna.ColumnName));
 							valores.Add(Parametro(comando,fila[columna]));
 						}
-						comando.CommandText="INSERT INTO "+tabla.TableName+" ("+string.Join(",",nombres)+") VALUES ("+string.Join(",",valores)+")";
+						comando.CommandText="INSERT INTO "+Identificador(tabla.TableName)+" ("+string.Join(",",nombres)+") VALUES ("+string.Join(",",valores)+")";
 						break;
 					case DataRowState.Modified:
 						foreach (DataColumn columna in tabla.Columns)
-							valores.Add(columna.ColumnName+"="+Parametro(comando,fila[columna]));
-						comando.CommandText="UPDATE "+tabla.TableName+" SET "+string.Join(",",valores)+Condicion(comando,tabla,fila);
+							valores.Add(Identificador(columna.ColumnName)+"="+Parametro(comando,fila[columna]));
+						comando.CommandText="UPDATE "+Identificador(tabla.TableName)+" SET "+string.Join(",",valores)+Condicion(comando,tabla,fila);
 						break;
 					case DataRowState.Deleted:
-						comando.CommandText="DELETE FROM "+tabla.TableName+Condicion(comando,tabla,fila);
+						comando.CommandText="DELETE FROM "+Identificador(tabla.TableName)+Condicion(comando,tabla,fila);
 						break;
 					default:
 						continue;
@@ -117,8 +117,17 @@ namespace ValdaLor.LogicaDatos
 				throw new InvalidOperationException("La tabla "+tabla.TableName+" no tiene clave primaria");
 			List<string> condiciones=new List<string>();
 			foreach (DataColumn clave in tabla.PrimaryKey)
-				condiciones.Add(clave.ColumnName+"="+Parametro(comando,fila[clave,DataRowVersion.Original]));
+				condiciones.Add(Identificador(clave.ColumnName)+"="+Parametro(comando,fila[clave,DataRowVersion.Original]));
 			return " WHERE "+string.Join(" AND ",condiciones);
+		}
+
+		/// <summary>
+		/// Nombre de tabla o columna entre corchetes, con el ] interior doblado, para que un nombre
+		/// que viene en los datos no se lea como SQL
+		/// </summary>
+		public static string Identificador(string nombre)
+		{
+			return "["+nombre.Replace("]","]]")+"]";
 		}
 
 		private static string Parametro(IDbCommand comando,object valor)

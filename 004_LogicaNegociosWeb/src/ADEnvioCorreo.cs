@@ -84,7 +84,8 @@ namespace LogicaNegociosWeb
                 smtp.Port = Convert.ToInt16(587);
                 smtp.EnableSsl = true;
                 // Send failures return the exception message instead of throwing. Callers compare
-                // against "OK" to detect success.
+                // against "OK" to detect success. Either way the message and its attachments are
+                // released, so the pdf file is not left open.
                 try
                 {
                     smtp.Send(correo);
@@ -97,6 +98,10 @@ namespace LogicaNegociosWeb
                 catch (Exception ex)
                 {
                     return ex.Message;
+                }
+                finally
+                {
+                    correo.Dispose();
                 }
             }
             catch (Exception ex)

@@ -52,7 +52,7 @@ namespace LogicaNegociosWeb
                 foreach (DataTable dtaRow in newDs.Tables)
                 {
                     dtaRow.AcceptChanges();
-                    string[] primarykey = new string[1];
+                    string[] primarykey = new string[0];
                     foreach (DataRow dr in dtaRow.Rows)
                     {
                         primarykey = dr["primary_key"].ToString().Split('|');

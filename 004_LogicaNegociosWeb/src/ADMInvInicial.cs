@@ -24,7 +24,7 @@ namespace LogicaNegociosWeb
                 if (obj != null && obj.Tables.Count != 0)
                 {
                     //validar si la informacion ya fue ingresada
-                    DataTable temp = adInvInicial.EjecutarSQL("select top 1 * from " + obj.Tables[0].TableName + " with(nolock) where sir_solicitud=" + sol, "");
+                    DataTable temp = adInvInicial.EjecutarSQL("select top 1 * from " + ADInvInicial.Identificador(obj.Tables[0].TableName) + " with(nolock) where sir_solicitud=" + sol, "");
                     if (temp != null)
                     {
                         if (temp.Rows.Count == 0)
@@ -60,9 +60,8 @@ namespace LogicaNegociosWeb
                 string p = zip;
                 if (!Directory.Exists(p))
                     Directory.CreateDirectory(p);
-                BinaryWriter binw = new BinaryWriter(File.Open(p + nombrearch + ".ZIP", FileMode.OpenOrCreate, FileAccess.ReadWrite));
-                binw.Write(buf);
-                binw.Close();
+                using (BinaryWriter binw = new BinaryWriter(File.Open(p + nombrearch + ".ZIP", FileMode.Create, FileAccess.ReadWrite)))
+                    binw.Write(buf);
                 if (Compresor.Descomprimir(p, p + nombrearch + ".ZIP", ""))
                 {
                     FileInfo f=new FileInfo(p + nombrearch + ".ZIP");
@@ -88,6 +87,11 @@ namespace LogicaNegociosWeb
             catch (Exception e)
             {
                 return "Error: " + e.Message;
+            }
+            finally
+            {
+                if (File.Exists(zip + nombrearch + ".ZIP")) File.Delete(zip + nombrearch + ".ZIP");
+                if (File.Exists(zip + nombrearch + ".XML")) File.Delete(zip + nombrearch + ".XML");
             }
         }
         public string grabar(DataSet obj)
@@ -170,7 +174,7 @@ namespace LogicaNegociosWeb
                 foreach (DataTable dtaRow in newDs.Tables)
                 {
                     dtaRow.AcceptChanges();
-                    string[] primarykey = new string[1];
+                    string[] primarykey = new string[0];
                     foreach (DataRow dr in dtaRow.Rows)
                     {
                         primarykey = dr["primary_key"].ToString().Split('|');

@@ -22,7 +22,7 @@ namespace LogicaNegociosWeb
                             string[] nom = file.Split('\\');
                             string archiv = file;
                             string tmpname = archiv.Split('\\')[archiv.Split('\\').Length - 1];
-                            tmpname = tmpname.Split('.')[0];
+                            tmpname = Path.GetFileNameWithoutExtension(tmpname);
                             ZipEntry entry = new ZipEntry(Path.GetFileName(Direccion + tmpname + ".XML"));
                             entry.DateTime = DateTime.Now;
                             s.PutNextEntry(entry);
@@ -224,6 +224,8 @@ namespace LogicaNegociosWeb
                                     s.Close();
                                     return false;
                                 }
+                                Directory.CreateDirectory(Path.GetDirectoryName(destino));
+                                if (theEntry.IsDirectory) continue;
                                 streamWriter = File.Create(destino);
                             }
                             catch
@@ -233,6 +235,7 @@ namespace LogicaNegociosWeb
                             }
                             int size = 4096;
                             byte[] data = new byte[4096];
+                            using (streamWriter)
                             while (true)
                             {
                                 size = s.Read(data, 0, data.Length);
@@ -264,7 +267,7 @@ namespace LogicaNegociosWeb
                 }
             }
         }
-        private static bool RutaDentroDeCarpeta(string carpeta, string ruta)
+        public static bool RutaDentroDeCarpeta(string carpeta, string ruta)
         {
             string baseCompleta = Path.GetFullPath(string.IsNullOrEmpty(carpeta) ? "." : carpeta);
             if (!baseCompleta.EndsWith(Path.DirectorySeparatorChar.ToString()))
