@@ -144,7 +144,7 @@ namespace ws_invinicial
         {
             get
             {
-                return borrado.Equals("imagenes/error.png");
+                return "imagenes/error.png".Equals(borrado);
             }
             set
             {

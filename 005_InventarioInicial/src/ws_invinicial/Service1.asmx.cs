@@ -152,7 +152,7 @@ namespace ws_invinicial
                     dt.AcceptChanges();
 
                     DataRow dr;
-                    String[] paso = new String[1];
+                    String[] paso = new String[0];
 
                     foreach (Object o in dt.Rows)
                     {
@@ -306,7 +306,7 @@ namespace ws_invinicial
                 generador.GeneraReporte();
                 paso = paso + 1;
                 generador.Reporte.SetParameterValue("solicitud", solicitud);
-                generador.Reporte.SetDatabaseLogon("sa", "<db-password>");
+                generador.Reporte.SetDatabaseLogon(ws_invinicial.Properties.Settings.Default.UsuarioBD, ws_invinicial.Properties.Settings.Default.ClaveBD);
                 ReportDocument report = new ReportDocument();
                 report = generador.Reporte;
                 report.ExportToDisk(ExportFormatType.PortableDocFormat, ruta + "\\" + solicitud + ".pdf");
@@ -338,15 +338,19 @@ namespace ws_invinicial
             try
             {
                 ruta = Server.MapPath("XLS");
+                if (!Compresor.RutaDentroDeCarpeta(ruta, Path.GetFullPath(ruta + "\\" + solicitud + ".xls")))
+                    return "";
                 if (File.Exists(ruta + "\\" + solicitud + ".xls"))
                     File.Delete(ruta + "\\" + solicitud + ".xls");
 
                 string reports = "";
                 reports = Server.MapPath("reporte\\" + nombrereporte);
+                if (!Compresor.RutaDentroDeCarpeta(Server.MapPath("reporte"), Path.GetFullPath(reports)))
+                    return "";
                 GeneraFormatoReporteCrystal generador = new GeneraFormatoReporteCrystal(reports);
                 generador.GeneraReporte();
                 generador.Reporte.SetParameterValue("solicitud", solicitud);
-                generador.Reporte.SetDatabaseLogon("sa", "<db-password>");
+                generador.Reporte.SetDatabaseLogon(ws_invinicial.Properties.Settings.Default.UsuarioBD, ws_invinicial.Properties.Settings.Default.ClaveBD);
                 ReportDocument report = new ReportDocument();
                 report = generador.Reporte;
                 report.ExportToDisk(ExportFormatType.ExcelRecord, ruta + "\\" + solicitud + ".xls");

@@ -30,5 +30,23 @@ namespace ws_invinicial.Properties {
                 return ((string)(this["ConPosgrest"]));
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("sa")]
+        public string UsuarioBD {
+            get {
+                return ((string)(this["UsuarioBD"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string ClaveBD {
+            get {
+                return ((string)(this["ClaveBD"]));
+            }
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Web;
+using System.Web.Configuration;
 using System.Web.Security;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
@@ -51,7 +52,7 @@ namespace InventarioInicial.Web.reporte
 
                     generador = new GeneraFormatoReporteCrystal(reports);
                     generador.GeneraReporte();
-                    generador.Reporte.SetDatabaseLogon("sa", "<db-password>");
+                    generador.Reporte.SetDatabaseLogon(WebConfigurationManager.AppSettings["UsuarioBD"], WebConfigurationManager.AppSettings["ClaveBD"]);
                     generador.Reporte.SetParameterValue("solicitud", sol);
                     crvProforma.ReportSource = generador.Reporte;
                     crvProforma.DataBind();
@@ -75,6 +76,11 @@ namespace InventarioInicial.Web.reporte
         }
 
 
-        private static GeneraFormatoReporteCrystal generador; 
+        // Kept in the user's session under the page's query, so a postback shows this page's report.
+        private GeneraFormatoReporteCrystal generador
+        {
+            get { return (GeneraFormatoReporteCrystal)Session["ReporteSol" + Request.QueryString]; }
+            set { Session["ReporteSol" + Request.QueryString] = value; }
+        }
     }
 }
