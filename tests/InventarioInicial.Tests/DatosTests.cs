@@ -29,6 +29,20 @@ namespace InventarioInicial.Tests
                 + "</estado_fila><primary_key>" + clave + "</primary_key></II_SOLICITUD_INVENTARIO_INICIAL_ARCHIVO>";
         }
 
+        /// <summary>
+        /// Una tabla sin filas, con su esquema, como la manda un cliente que no tiene nada que grabar en ella.
+        /// </summary>
+        private static string TablaVacia()
+        {
+            DataSet datos = new DataSet();
+            DataTable tabla = datos.Tables.Add("SIN_FILAS");
+            tabla.Columns.Add("estado_fila");
+            tabla.Columns.Add("primary_key");
+            StringWriter xml = new StringWriter();
+            datos.WriteXml(xml, XmlWriteMode.WriteSchema);
+            return xml.ToString();
+        }
+
         private static string Nombres(int sol)
         {
             return string.Join(",", (object[])new Servicio().EjecutarSql("SELECT sar_nombre_archivo FROM dbo.II_SOLICITUD_INVENTARIO_INICIAL_ARCHIVO WITH(NOLOCK) WHERE sar_codigo_solicitud=" + sol + " ORDER BY sar_secuencia", "a")
@@ -76,7 +90,7 @@ namespace InventarioInicial.Tests
         [Fact]
         public void GrabarXMLInsertaActualizaYBorraPorUnaClaveDeDosColumnas()
         {
-            Assert.Equal("OK", servicio.grabarXML(new[] { "<NewDataSet>" + Archivo(10, 1, "a.txt", "insert") + Archivo(10, 2, "b.txt", "insert") + Archivo(11, 1, "c.txt", "insert") + "</NewDataSet>" }));
+            Assert.Equal("OK", servicio.grabarXML(new[] { "<NewDataSet>" + Archivo(10, 1, "a.txt", "insert") + Archivo(10, 2, "b.txt", "insert") + Archivo(11, 1, "c.txt", "insert") + "</NewDataSet>", TablaVacia() }));
             Assert.Equal("a.txt,b.txt", Nombres(10));
 
             Assert.Equal("OK", servicio.grabarXML(new[] { "<NewDataSet>" + Archivo(10, 1, "a2.txt", "update") + Archivo(10, 2, "b.txt", "delete") + "</NewDataSet>" }));
@@ -98,7 +112,7 @@ namespace InventarioInicial.Tests
         [Fact]
         public void GrabarXMLGestionGrabaEnGestion()
         {
-            Assert.Equal("OK", servicio.grabarXMLGestion(new[] { "<NewDataSet><MOVIMIENTO_PRUEBA><sir_solicitud>503</sir_solicitud><producto>nuevo</producto><estado_fila>insert</estado_fila><primary_key>sir_solicitud</primary_key></MOVIMIENTO_PRUEBA></NewDataSet>" }));
+            Assert.Equal("OK", servicio.grabarXMLGestion(new[] { "<NewDataSet><MOVIMIENTO_PRUEBA><sir_solicitud>503</sir_solicitud><producto>nuevo</producto><estado_fila>insert</estado_fila><primary_key>sir_solicitud</primary_key></MOVIMIENTO_PRUEBA></NewDataSet>", TablaVacia() }));
             Assert.Equal(1L, Contar("GESTION", 503));
         }
 
@@ -110,7 +124,7 @@ namespace InventarioInicial.Tests
                 archivos.Add(new II_SOLICITUD_INVENTARIO_INICIAL_ARCHIVO { sar_codigo_solicitud = 20, sar_secuencia = i, sar_nombre_archivo = "anexo" + i + ".bin", sar_extencion = "bin", file = new byte[] { 0, (byte)i, 200 }, estado_fila = "insert", primary_key = "sar_codigo_solicitud|sar_secuencia" });
             string solicitud = "<NewDataSet><II_SOLICITUD_INVENTARIO_INICIAL><sii_codigo>20</sii_codigo><sii_nombre_anterior>Local A</sii_nombre_anterior><estado_fila>insert</estado_fila><primary_key>sii_codigo</primary_key></II_SOLICITUD_INVENTARIO_INICIAL></NewDataSet>";
 
-            Assert.Equal("OK", servicio.grabarSolicitud(new[] { solicitud }, archivos));
+            Assert.Equal("OK", servicio.grabarSolicitud(new[] { solicitud, TablaVacia() }, archivos));
 
             List<II_SOLICITUD_INVENTARIO_INICIAL_ARCHIVO> leidos = servicio.sacararchivossol("SELECT * FROM dbo.II_SOLICITUD_INVENTARIO_INICIAL_ARCHIVO WITH(NOLOCK) WHERE sar_codigo_solicitud=20 ORDER BY sar_secuencia", "II_SOLICITUD_INVENTARIO_INICIAL_ARCHIVO");
             Assert.Equal(new[] { "anexo1.bin", "anexo2.bin" }, leidos.Select(a => a.sar_nombre_archivo));
@@ -141,12 +155,14 @@ namespace InventarioInicial.Tests
             Assert.Equal("OK", servicio.grabarTrans(Movimientos(50, "inv"), Movimientos(50, "easy"), Movimientos(50, "trans")));
             Assert.Equal(new[] { 1L, 1L, 1L }, new[] { Contar("INVINICIAL", 50), Contar("GESTION", 50), Contar("TRANSPORTE", 50) });
 
-            // Al fallar la parte de TRANSPORTE su transaccion queda abierta y la base bloqueada
-            // para escribir: esta prueba es la ultima que escribe en TRANSPORTE.
             DataSet fallida = Movimientos(51, "trans");
             fallida.Tables[0].TableName = "NO_EXISTE";
             Assert.Equal("Error al Grabar en la Base de Transporte, Intente Nuevamente", servicio.grabarTrans(Movimientos(51, "inv"), Movimientos(51, "easy"), fallida));
             Assert.Equal(new[] { 0L, 0L }, new[] { Contar("INVINICIAL", 51), Contar("GESTION", 51) });
+
+            // La parte que fallo se deshizo y no deja TRANSPORTE bloqueada
+            Assert.Equal("OK", servicio.grabarTrans(Movimientos(52, "inv"), Movimientos(52, "easy"), Movimientos(52, "trans")));
+            Assert.Equal(1L, Contar("TRANSPORTE", 52));
         }
     }
 }

@@ -1,7 +1,9 @@
+using System;
 using System.Data;
 using System.IO;
 using System.Net;
 using System.Text;
+using System.Text.RegularExpressions;
 using Npgsql;
 using ws_invinicial;
 using Xunit;
@@ -66,6 +68,35 @@ namespace InventarioInicial.Tests
                 Assert.Contains("alert('", cliente.DownloadString(pagina + "?reporte=1"));
                 Assert.Contains("alert('Load report failed", cliente.DownloadString(pagina + "?solicitud=5&reporte=9"));
             }
+        }
+
+        private static string Pedir(CookieContainer sesion, string url, string formulario = null)
+        {
+            HttpWebRequest pedido = (HttpWebRequest)WebRequest.Create(url);
+            pedido.CookieContainer = sesion;
+            if (formulario != null)
+            {
+                pedido.Method = "POST";
+                pedido.ContentType = "application/x-www-form-urlencoded";
+                using (StreamWriter cuerpo = new StreamWriter(pedido.GetRequestStream()))
+                    cuerpo.Write(formulario);
+            }
+            using (WebResponse respuesta = pedido.GetResponse())
+            using (StreamReader lector = new StreamReader(respuesta.GetResponseStream()))
+                return lector.ReadToEnd();
+        }
+
+        [Fact]
+        public void ReporteSolAlVolverAPublicarMuestraElReporteDeSuUsuario()
+        {
+            string pagina = Servicio.Raiz + "InventarioInicial.Web/reporte/ReporteSol.aspx?solicitud=5&reporte=1";
+            CookieContainer uno = new CookieContainer();
+            string html = Pedir(uno, pagina);
+            Pedir(new CookieContainer(), Servicio.Raiz + "InventarioInicial.Web/reporte/ReporteSol.aspx?solicitud=6&reporte=2");
+
+            string estado = Regex.Match(html, "id=\"__VIEWSTATE\" value=\"([^\"]*)\"").Groups[1].Value;
+            html = Pedir(uno, pagina, "__VIEWSTATE=" + Uri.EscapeDataString(estado));
+            Assert.Contains("<p>Reporte: SolicitudInventario.rpt</p><p>solicitud: 5</p>", html);
         }
     }
 }
