@@ -6,8 +6,8 @@
 set -euo pipefail
 raiz=$(cd "$(dirname "$0")" && pwd)
 cd "$raiz"
-ws=$raiz/005_InventarioInicial/src/ws_invinicial
-web=$raiz/005_InventarioInicial/src/InventarioInicial/Web
+ws=$raiz/ws_invinicial
+web=$raiz/InventarioInicial/Web
 mkdir -p run
 
 # Detener el arranque anterior

@@ -25,7 +25,7 @@ namespace InventarioInicial.Tests
 
         public static string Servicio(string ruta)
         {
-            return Path.Combine(Raiz(), "005_InventarioInicial/src/ws_invinicial", ruta);
+            return Path.Combine(Raiz(), "ws_invinicial", ruta);
         }
     }
 }
