@@ -19,9 +19,7 @@ namespace LogicaNegociosWeb
                     {
                         foreach (string file in filenames)
                         {
-                            string[] nom = file.Split('\\');
-                            string archiv = file;
-                            string tmpname = archiv.Split('\\')[archiv.Split('\\').Length - 1];
+                            string tmpname = file.Split('\\')[file.Split('\\').Length - 1];
                             tmpname = Path.GetFileNameWithoutExtension(tmpname);
                             ZipEntry entry = new ZipEntry(Path.GetFileName(Direccion + tmpname + ".XML"));
                             entry.DateTime = DateTime.Now;
@@ -74,10 +72,6 @@ namespace LogicaNegociosWeb
                     {
                         foreach (string file in filenames)
                         {
-                            string[] nom = file.Split('\\');
-                            string archiv = file;
-                            string tmpname = archiv.Split('\\')[archiv.Split('\\').Length - 1];
-                            tmpname = tmpname.Split('.')[0];
                             ZipEntry entry = new ZipEntry(Path.GetFileName(Direccion + archiorigen));
                             entry.DateTime = DateTime.Now;
                             s.PutNextEntry(entry);
@@ -127,10 +121,10 @@ namespace LogicaNegociosWeb
                     ICSharpCode.SharpZipLib.Zip.FastZip fZip = new ICSharpCode.SharpZipLib.Zip.FastZip();
                     fZip.CreateZip(ZIP_Nuevo, Tempori, true, "");
                     EliminarArchivosRecursivo(Direccion + "Versiones\\");
-                    DirectoryInfo diff = new DirectoryInfo(Direccion + "Versiones\\");
-                    Registro_EventLog.MensajeLog.Mensaje("COMUNICACIONES", diff.FullName, MensajeLog.EventLogEntryType.Information);
-                    diff.Delete(true);
-                    diff.Create();
+                    DirectoryInfo versiones = new DirectoryInfo(Direccion + "Versiones\\");
+                    Registro_EventLog.MensajeLog.Mensaje("COMUNICACIONES", versiones.FullName, MensajeLog.EventLogEntryType.Information);
+                    versiones.Delete(true);
+                    versiones.Create();
                     return true;
                 }
                 else 
@@ -139,9 +133,9 @@ namespace LogicaNegociosWeb
                 }
                 
             }
-            catch (System.Exception pp)
+            catch (System.Exception ex)
             {
-                Registro_EventLog.MensajeLog.Mensaje("COMUNICACIONES", pp.Message, MensajeLog.EventLogEntryType.Information);
+                Registro_EventLog.MensajeLog.Mensaje("COMUNICACIONES", ex.Message, MensajeLog.EventLogEntryType.Information);
                 return false;
             }
         }
@@ -150,15 +144,15 @@ namespace LogicaNegociosWeb
             try
             {
                 FileInfo info = null;
-                string[] ffj = Directory.GetFiles(DirCarpeta);
-                string[] ffj2 = Directory.GetDirectories(DirCarpeta);
-                if (ffj2.Length > 0)
+                string[] archivos = Directory.GetFiles(DirCarpeta);
+                string[] subcarpetas = Directory.GetDirectories(DirCarpeta);
+                if (subcarpetas.Length > 0)
                 {
-                    foreach (string dd in ffj2)
-                        EliminarArchivosRecursivo(dd);
+                    foreach (string subcarpeta in subcarpetas)
+                        EliminarArchivosRecursivo(subcarpeta);
                     try
                     {
-                        foreach (string f in ffj)
+                        foreach (string f in archivos)
                         {
                             info = new FileInfo(f);
                             info.IsReadOnly = false;
@@ -172,7 +166,7 @@ namespace LogicaNegociosWeb
                 {
                     try
                     {
-                        foreach (string f in ffj)
+                        foreach (string f in archivos)
                         {
                             info = new FileInfo(f);
                             info.IsReadOnly = false;
@@ -194,9 +188,9 @@ namespace LogicaNegociosWeb
                 fZip.ExtractZip(zip, Direccion, "");
                 return true;
             }
-            catch (System.Exception pp)
+            catch (System.Exception ex)
             {
-                Registro_EventLog.MensajeLog.Mensaje("COMUNICACIONES", pp.Message, MensajeLog.EventLogEntryType.Information);
+                Registro_EventLog.MensajeLog.Mensaje("COMUNICACIONES", ex.Message, MensajeLog.EventLogEntryType.Information);
                 return false;
             }
         }
@@ -214,7 +208,6 @@ namespace LogicaNegociosWeb
 
                         if (theEntry != null)
                         {
-                            string aa = zip;
                             FileStream streamWriter;
                             try
                             {
