@@ -81,7 +81,7 @@ namespace LogicaNegociosWeb
                 // and in the two overloads below.
                 SmtpClient smtp = new SmtpClient(servermail);
                 smtp.Credentials = new NetworkCredential("notificaciones@empresa.example", "<SMTP_PASSWORD>");
-                smtp.Port = Convert.ToInt16(587);
+                smtp.Port = 587;
                 smtp.EnableSsl = true;
                 // Send failures return the exception message instead of throwing. Callers compare
                 // against "OK" to detect success. Either way the message and its attachments are
@@ -142,7 +142,7 @@ namespace LogicaNegociosWeb
 
                 SmtpClient smtp = new SmtpClient(servermail);
                 smtp.Credentials = new NetworkCredential("notificaciones@empresa.example", "<SMTP_PASSWORD>");
-                smtp.Port = Convert.ToInt16(587);
+                smtp.Port = 587;
                 smtp.EnableSsl = true;
                 try
                 {
@@ -201,7 +201,7 @@ namespace LogicaNegociosWeb
 
                 SmtpClient smtp = new SmtpClient(servermail);
                 smtp.Credentials = new NetworkCredential("notificaciones@empresa.example", "<SMTP_PASSWORD>");
-                smtp.Port = Convert.ToInt16(587);
+                smtp.Port = 587;
                 smtp.EnableSsl = true;
                 try
                 {
