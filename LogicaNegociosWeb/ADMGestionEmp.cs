@@ -49,11 +49,11 @@ namespace LogicaNegociosWeb
                         newDs.Tables.Add(tmtable.Copy());
                     }
                 }
-                foreach (DataTable dtaRow in newDs.Tables)
+                foreach (DataTable dtTabla in newDs.Tables)
                 {
-                    dtaRow.AcceptChanges();
+                    dtTabla.AcceptChanges();
                     string[] primarykey = new string[0];
-                    foreach (DataRow dr in dtaRow.Rows)
+                    foreach (DataRow dr in dtTabla.Rows)
                     {
                         primarykey = dr["primary_key"].ToString().Split('|');
                         switch (dr["estado_fila"].ToString())
@@ -75,11 +75,11 @@ namespace LogicaNegociosWeb
 
                     for (int i = 0; i < primarykey.Length; i++)
                     {
-                        key[i] = dtaRow.Columns[primarykey[i]];
+                        key[i] = dtTabla.Columns[primarykey[i]];
                     }
-                    dtaRow.PrimaryKey = key;
-                    dtaRow.Columns.Remove("estado_fila");
-                    dtaRow.Columns.Remove("primary_key");
+                    dtTabla.PrimaryKey = key;
+                    dtTabla.Columns.Remove("estado_fila");
+                    dtTabla.Columns.Remove("primary_key");
                 }
             }
             catch (Exception e)

@@ -56,28 +56,26 @@ namespace LogicaNegociosWeb
             try
             {
                 string Result="";
-                byte[] buf = obj;
-                string p = zip;
-                if (!Directory.Exists(p))
-                    Directory.CreateDirectory(p);
-                using (BinaryWriter binw = new BinaryWriter(File.Open(p + nombrearch + ".ZIP", FileMode.Create, FileAccess.ReadWrite)))
-                    binw.Write(buf);
-                if (Compresor.Descomprimir(p, p + nombrearch + ".ZIP", ""))
+                if (!Directory.Exists(zip))
+                    Directory.CreateDirectory(zip);
+                using (BinaryWriter binw = new BinaryWriter(File.Open(zip + nombrearch + ".ZIP", FileMode.Create, FileAccess.ReadWrite)))
+                    binw.Write(obj);
+                if (Compresor.Descomprimir(zip, zip + nombrearch + ".ZIP", ""))
                 {
-                    FileInfo f=new FileInfo(p + nombrearch + ".ZIP");
+                    FileInfo f=new FileInfo(zip + nombrearch + ".ZIP");
                     f.Delete();
                     DataSet data = new DataSet("InventarioInicial");                
-                    data.ReadXml(p + nombrearch + ".XML");
-                    foreach (DataTable dtaRow in data.Tables)
+                    data.ReadXml(zip + nombrearch + ".XML");
+                    foreach (DataTable dtTabla in data.Tables)
                     {
-                        dtaRow.AcceptChanges();
-                        foreach (DataRow dr in dtaRow.Rows)
+                        dtTabla.AcceptChanges();
+                        foreach (DataRow dr in dtTabla.Rows)
                         {
                             dr.SetAdded();
                         }
                     }
                     Result = grabarInfInv(data.Copy(), sol);
-                    f=new FileInfo(p + nombrearch + ".XML");                
+                    f=new FileInfo(zip + nombrearch + ".XML");                
                     f.Delete();
                 }
                 else
@@ -171,11 +169,11 @@ namespace LogicaNegociosWeb
                         newDs.Tables.Add(tmtable.Copy());
                     }
                 }
-                foreach (DataTable dtaRow in newDs.Tables)
+                foreach (DataTable dtTabla in newDs.Tables)
                 {
-                    dtaRow.AcceptChanges();
+                    dtTabla.AcceptChanges();
                     string[] primarykey = new string[0];
-                    foreach (DataRow dr in dtaRow.Rows)
+                    foreach (DataRow dr in dtTabla.Rows)
                     {
                         primarykey = dr["primary_key"].ToString().Split('|');
                         switch (dr["estado_fila"].ToString())
@@ -197,11 +195,11 @@ namespace LogicaNegociosWeb
 
                     for (int i = 0; i < primarykey.Length; i++)
                     {
-                        key[i] = dtaRow.Columns[primarykey[i]];
+                        key[i] = dtTabla.Columns[primarykey[i]];
                     }
-                    dtaRow.PrimaryKey = key;
-                    dtaRow.Columns.Remove("estado_fila");
-                    dtaRow.Columns.Remove("primary_key");
+                    dtTabla.PrimaryKey = key;
+                    dtTabla.Columns.Remove("estado_fila");
+                    dtTabla.Columns.Remove("primary_key");
                 }
             }
             catch (Exception e)
