@@ -80,10 +80,9 @@ namespace ws_invinicial
             {
                 ADMInvInicial objeto = new ADMInvInicial();
                 string ResultadoDatos = objeto.EjecutarSQLXML(sentence, tabla);
-                List<II_SOLICITUD_INVENTARIO_INICIAL_ARCHIVO> listdet = new List<II_SOLICITUD_INVENTARIO_INICIAL_ARCHIVO>();
                 StringReader leerxml = new StringReader(ResultadoDatos);
                 XmlSerializer mseriador = new XmlSerializer(typeof(List<II_SOLICITUD_INVENTARIO_INICIAL_ARCHIVO>));
-                listdet = (List<II_SOLICITUD_INVENTARIO_INICIAL_ARCHIVO>)mseriador.Deserialize(leerxml);
+                List<II_SOLICITUD_INVENTARIO_INICIAL_ARCHIVO> listdet = (List<II_SOLICITUD_INVENTARIO_INICIAL_ARCHIVO>)mseriador.Deserialize(leerxml);
                 foreach (II_SOLICITUD_INVENTARIO_INICIAL_ARCHIVO p in listdet)
                 {
                     leerxml = new StringReader(p.sar_ubicacion);
@@ -151,12 +150,10 @@ namespace ws_invinicial
                     errortable = dt.TableName;
                     dt.AcceptChanges();
 
-                    DataRow dr;
                     String[] paso = new String[0];
 
-                    foreach (Object o in dt.Rows)
+                    foreach (DataRow dr in dt.Rows)
                     {
-                        dr = (DataRow)o;
                         paso = dr["primary_key"].ToString().Split('|');
                         switch (dr["estado_fila"].ToString())
                         {
@@ -300,15 +297,13 @@ namespace ws_invinicial
                 if (File.Exists(ruta + "\\" + solicitud + ".pdf"))
                     File.Delete(ruta + "\\" + solicitud + ".pdf");
                 paso = paso + 1;
-                string reports = "";
-                reports = Server.MapPath("reporte\\SolicitudInventario.rpt");
+                string reports = Server.MapPath("reporte\\SolicitudInventario.rpt");
                 GeneraFormatoReporteCrystal generador = new GeneraFormatoReporteCrystal(reports);
                 generador.GeneraReporte();
                 paso = paso + 1;
                 generador.Reporte.SetParameterValue("solicitud", solicitud);
                 generador.Reporte.SetDatabaseLogon(ws_invinicial.Properties.Settings.Default.UsuarioBD, ws_invinicial.Properties.Settings.Default.ClaveBD);
-                ReportDocument report = new ReportDocument();
-                report = generador.Reporte;
+                ReportDocument report = generador.Reporte;
                 report.ExportToDisk(ExportFormatType.PortableDocFormat, ruta + "\\" + solicitud + ".pdf");
                 report.Dispose();
                 report.Close();
@@ -343,16 +338,14 @@ namespace ws_invinicial
                 if (File.Exists(ruta + "\\" + solicitud + ".xls"))
                     File.Delete(ruta + "\\" + solicitud + ".xls");
 
-                string reports = "";
-                reports = Server.MapPath("reporte\\" + nombrereporte);
+                string reports = Server.MapPath("reporte\\" + nombrereporte);
                 if (!Compresor.RutaDentroDeCarpeta(Server.MapPath("reporte"), Path.GetFullPath(reports)))
                     return "";
                 GeneraFormatoReporteCrystal generador = new GeneraFormatoReporteCrystal(reports);
                 generador.GeneraReporte();
                 generador.Reporte.SetParameterValue("solicitud", solicitud);
                 generador.Reporte.SetDatabaseLogon(ws_invinicial.Properties.Settings.Default.UsuarioBD, ws_invinicial.Properties.Settings.Default.ClaveBD);
-                ReportDocument report = new ReportDocument();
-                report = generador.Reporte;
+                ReportDocument report = generador.Reporte;
                 report.ExportToDisk(ExportFormatType.ExcelRecord, ruta + "\\" + solicitud + ".xls");
                 report.Dispose();
                 report.Close();
@@ -361,7 +354,6 @@ namespace ws_invinicial
             catch (Exception e)
             {
                 EventLog eventLog = new EventLog();
-                eventLog = new EventLog();
                 if (!EventLog.SourceExists("INVINICIAL"))
                     EventLog.CreateEventSource("INVINICIAL", "Application");
                 eventLog.Source = "INVINICIAL";
