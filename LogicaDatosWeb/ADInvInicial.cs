@@ -52,14 +52,10 @@ namespace LogicaDatosWeb
 			IDbConnection conexion=transaction.Connection;
 			try
 			{
-				DataTable tabla=null;
 				// Tables are saved in DataSet order inside one transaction; an empty DataSet
 				// commits nothing and still returns "OK".
 				for (int i=0;i<obj.Tables.Count;i++)
-				{
-					tabla=obj.Tables[i];
-					Grabar(tabla);
-				}
+					Grabar(obj.Tables[i]);
 				transaction.Commit();
 				return "OK";
 			}
@@ -87,24 +83,18 @@ namespace LogicaDatosWeb
 		/// <returns>retorna OK o el mensaje de error</returns>
 		public string grabar(DataSet obj,IDbTransaction trsgestion,IDbTransaction trstrans)
 		{
-			IDbTransaction transactionGestion=trsgestion;
-			IDbTransaction transactionTraslado=trstrans;
-			IDbConnection conexionGestion=transactionGestion!=null?transactionGestion.Connection:null;
-			IDbConnection conexionTraslado=transactionTraslado!=null?transactionTraslado.Connection:null;
+			IDbConnection conexionGestion=trsgestion!=null?trsgestion.Connection:null;
+			IDbConnection conexionTraslado=trstrans!=null?trstrans.Connection:null;
 
 			IDbTransaction transaction=CrearTransaccion();
 			IDbConnection conexion=transaction.Connection;
 			try
 			{
-				DataTable tabla=null;
 				for (int i=0;i<obj.Tables.Count;i++)
-				{
-					tabla=obj.Tables[i];
-					Grabar(tabla);
-				}
+					Grabar(obj.Tables[i]);
 
-				if (transactionGestion!=null)transactionGestion.Commit();
-				if (transactionTraslado!=null)transactionTraslado.Commit();
+				if (trsgestion!=null)trsgestion.Commit();
+				if (trstrans!=null)trstrans.Commit();
 				// The caller's gestion and traslado transactions are committed first and this
 				// method's own transaction last, so all three are finished only when every table
 				// was saved.
@@ -117,8 +107,8 @@ namespace LogicaDatosWeb
 				// caller transaction is skipped, and one already committed can't be rolled back, so
 				// its error is dropped and the original error is returned.
 				try{if (transaction!=null)transaction.Rollback();}catch{}
-				try{if (transactionGestion!=null)transactionGestion.Rollback();}catch{}
-				try{if (transactionTraslado!=null)transactionTraslado.Rollback();}catch{}
+				try{if (trsgestion!=null)trsgestion.Rollback();}catch{}
+				try{if (trstrans!=null)trstrans.Rollback();}catch{}
 				return "ERROR|"+ex.Message;
 			}
 			finally
@@ -142,12 +132,8 @@ namespace LogicaDatosWeb
 			IDbConnection conexion=transaction.Connection;
 			try
 			{
-				DataTable tabla=null;
 				for (int i=0;i<obj.Tables.Count;i++)
-				{
-					tabla=obj.Tables[i];
-					Grabar(tabla);
-				}
+					Grabar(obj.Tables[i]);
 				// The transaction is returned still open, so the caller must commit or roll it
 				// back and close its connection, for example by passing it to the three-argument
 				// grabar.
